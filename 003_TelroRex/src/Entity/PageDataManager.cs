@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TelroRex;
 using System.ComponentModel;
-using SteamModel;
-using SteamTradeBot;
-using SteamTradeCom;
 using Newtonsoft.Json.Linq;
 
 namespace TelroRex.Entity
@@ -151,8 +148,7 @@ namespace TelroRex.Entity
                 {
                     // Each sender becomes its own row. An order with several senders gives several
                     // rows with the same seller_order_id, each holding that sender's product_list
-                    // and steam id. An order with no senders adds no row, so senders[0] is only
-                    // read when at least one sender exists.
+                    // and steam id. An order with no senders adds no row.
                     for (int k = 0; k < evsanoSendOrder[i].senders.Count; k++)
                     {
                         TradeOfferSender item = evsanoSendOrder[i].senders[k];
@@ -171,7 +167,7 @@ namespace TelroRex.Entity
                         bot_steam_uid = item.sender_steamid,
                         pay_time = evsanoSendOrder[i].pay_time,
                         delivery_time = evsanoSendOrder[i].delivery_time,
-                        is_auto_send = AutoSend(evsanoSendOrder[i].speed, evsanoSendOrder[i].senders[0].sender_steamid, evsanoSendOrder[i].fetch_status, evsanoSendOrder[i].goods_status),
+                        is_auto_send = AutoSend(evsanoSendOrder[i].speed, item.sender_steamid, evsanoSendOrder[i].fetch_status, evsanoSendOrder[i].goods_status),
                     });
 
                     }
