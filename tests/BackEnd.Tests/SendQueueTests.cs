@@ -61,7 +61,8 @@ namespace BackEnd.Tests
         {
             LogIn();
             SendTradeOfferBySteamManager manager = new SendTradeOfferBySteamManager();
-            foreach (SendTradeOfferTask task in Tasks("S2001"))
+            SendTradeOfferTask[] tasks = Tasks("S2001");
+            foreach (SendTradeOfferTask task in tasks)
             {
                 manager.AddTask(task);
             }
@@ -70,6 +71,8 @@ namespace BackEnd.Tests
             EvsanoSendTradeOfferOrderData order = WaitFor(() => SendOrder("S2001"), o => o.goods_status == "31");
             Assert.Equal("5000000002", order.trade_offer_id);
             Assert.Equal("发送报价成功", order.message);
+            // A sent offer keeps its key, so the next feed does not queue it again.
+            Assert.False(manager.AddTask(tasks[1]));
         }
 
         [Fact]
