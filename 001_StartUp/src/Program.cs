@@ -22,6 +22,7 @@ namespace StartUp
                 // Reached only after the main window's message loop ends, so the single-instance
                 // lock is held for the whole session; a thrown exception skips this release.
                 ConfigSetting.ReleaseMutex();
+                Environment.Exit(0);
             }
             catch (Exception ex)
             {
