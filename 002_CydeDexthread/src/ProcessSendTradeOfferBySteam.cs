@@ -34,6 +34,7 @@ namespace CydeDex.thread
         {
             while (true)
             {
+                SendTradeOfferTask task = null;
                 // Every exception is swallowed so one bad order never ends the loop, which runs
                 // until the process exits.
                 try
@@ -41,12 +42,12 @@ namespace CydeDex.thread
                     ToolClass.ConsoleOutput("开始处理...");
                     if (sendManager.IsTaskAvailable)
                     {
-                        SendTradeOfferTask task = sendManager.GetTask();
+                        task = sendManager.GetTask();
                         if (task != null)
                         {
                             ConfigSetting.writeSendLog(string.Format("当前获取到一个发送报价任务,订单号{0}", task.seller_order_id));
                             string result = ReceiveThread.dealTradeOfferBySteam(task);
-                            // Only an exact "error" drops the order here.
+                            // An exact "error" drops the order here; a throw drops it in the catch.
                             if (result.Equals("error"))
                             {
                                 sendManager.removeOrdersList(task);
@@ -61,7 +62,10 @@ namespace CydeDex.thread
                 }
                 catch
                 {
-
+                    if (task != null)
+                    {
+                        sendManager.removeOrdersList(task);
+                    }
                 }
                 // Runs after every pass, even one that threw, so a repeating failure cannot spin
                 // the loop.

@@ -933,7 +933,7 @@ namespace TelroRex
                 {
                     { "token", EvsanoSession.token }
                 };
-                WebResult result = httpClass.Request_Json(Global.GET_SOCKS_PROXY, pdata, headers);
+                WebResult result = httpClass.Request_Json(Global.GET_SOCKS_PROXY, encryData, headers);
                 res = result.content;
                 if (result.status == 200)
                 {

@@ -996,8 +996,8 @@ namespace TelroRex
                 string appIdParam = grantEncryptData(param);
                 Dictionary<string, string> headData = new Dictionary<string, string>();
                 headData.Add("token", EvsanoSession.token);
-                // The body posted here is param, the serialized area dictionary.
-                var webResult = httpClass.Request_Json(Global.GET_SOCKS_PROXY, param, headData);
+                // The body posted here is the envelope of the serialized area dictionary.
+                var webResult = httpClass.Request_Json(Global.GET_SOCKS_PROXY, appIdParam, headData);
                 errMsg = webResult.content;
                 if (webResult.status == 200)
                 {

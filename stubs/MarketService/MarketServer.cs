@@ -115,14 +115,20 @@ namespace MarketService
         }
 
         /// <summary>
-        /// The envelope's param decrypted, a plain JSON body as it is, or an empty object.
+        /// The envelope's param decrypted, or an empty object for an empty body. Only post_log
+        /// (ConfigSetting.PostLog) takes a plain JSON body as it is; the other calls cannot be read
+        /// without the envelope.
         /// </summary>
-        private JObject Open(string body)
+        private JObject Open(string body, bool plain)
         {
             JObject json = body.Trim().StartsWith("{") ? JObject.Parse(body) : new JObject();
             if (json["auth_code"] == null)
             {
-                return json;
+                if (plain || json.Count == 0)
+                {
+                    return json;
+                }
+                throw new InvalidDataException("the body is not the envelope");
             }
             string key = Encoding.UTF8.GetString(rsa.Decrypt(Convert.FromBase64String((string)json["auth_code"]), false));
             return JObject.Parse(AESData.AesDecrypt((string)json["param"], key));
@@ -131,7 +137,7 @@ namespace MarketService
         private JObject Route(HttpListenerRequest request, string body, ref int status)
         {
             string path = request.Url.AbsolutePath.Replace(clientPath, "");
-            JObject param = Open(body);
+            JObject param = Open(body, path == "post_log");
             switch (path)
             {
                 case "login":

@@ -76,7 +76,7 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void WorkerFreesAnOrderThatTheServiceRefuses()
+        public void WorkerFreesAnOrderThatTheServiceRefusesOrThatThrows()
         {
             LogIn();
             SendTradeOfferBySteamManager manager = new SendTradeOfferBySteamManager();
@@ -87,6 +87,12 @@ namespace BackEnd.Tests
             // Freed once AddTask takes the key again; GetTask then keeps the worker from a rerun.
             WaitFor(() => manager.AddTask(task), added => added);
             Assert.Same(task, manager.GetTask());
+
+            // The service allows S2001, but a task without a trade link throws while it is sent.
+            SendTradeOfferTask broken = Task("S2001", "A");
+            manager.AddTask(broken);
+            WaitFor(() => manager.AddTask(broken), added => added);
+            Assert.Same(broken, manager.GetTask());
         }
 
         [Fact]

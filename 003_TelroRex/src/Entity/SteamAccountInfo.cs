@@ -5,12 +5,9 @@ namespace TelroRex.Entity
     /// </summary>
     public class SteamAccountInfo
     {
-        /// <summary>
-        /// These members are private, so only code inside this class can read or set them.
-        /// </summary>
-        private string steamID { get; set; }
-        private string nickName { get; set; }
-        private string lastUpdateTime { get; set; }
-        private string status { get; set; }
+        public string steamID { get; set; }
+        public string nickName { get; set; }
+        public string lastUpdateTime { get; set; }
+        public string status { get; set; }
     }
 }
