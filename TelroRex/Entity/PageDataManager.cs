@@ -274,9 +274,9 @@ namespace TelroRex.Entity
         /// <summary>
         /// Unlike the other converters, an unknown speed becomes an empty string, not the raw code.
         /// </summary>
-        public static string SpeedToString(string status)
+        public static string SpeedToString(string speed)
         {
-            switch (status)
+            switch (speed)
             {
                 case "1":
                     return "steam库发货";
@@ -292,12 +292,12 @@ namespace TelroRex.Entity
         }
         /// <summary>
         /// The result is non-empty only for speed "4" with fetch_status "2" or "8" and goods_status
-        /// "21", which marks an order waiting for manual direct delivery. It then returns its
-        /// second argument, which the callers fill with a bot steam id.
+        /// "21", which marks an order waiting for manual direct delivery. It then returns
+        /// bot_steam_uid.
         /// </summary>
-        public static string AutoSend(string status,string seller_order_id,string fetch_status,string goods_status)
+        public static string AutoSend(string speed,string bot_steam_uid,string fetch_status,string goods_status)
         {
-            switch (status)
+            switch (speed)
             {
                 case "1":
                     return "";
@@ -310,7 +310,7 @@ namespace TelroRex.Entity
                     {
                         if (goods_status == "21")
                         {
-                            return seller_order_id;
+                            return bot_steam_uid;
                         }
                     }
                     return "";
@@ -322,13 +322,13 @@ namespace TelroRex.Entity
         /// <summary>
         /// 页面绑定方法
         /// </summary>
-        /// <param name="cize"></param>
-        public void Pager(int cize)
+        /// <param name="page"></param>
+        public void Pager(int page)
         {
-            Currentsize = cize;
-            // Pages are 1-based. With Number 50 and cize 2, Take(100).Skip(50) gives items 51 to
+            Currentsize = page;
+            // Pages are 1-based. With Number 50 and page 2, Take(100).Skip(50) gives items 51 to
             // 100. The last page may be short, and a page past Total gives an empty list.
-            Lst_bind = Lst_user.Take(Number * cize).Skip(Number * (cize - 1)).ToList();
+            Lst_bind = Lst_user.Take(Number * page).Skip(Number * (page - 1)).ToList();
         }
     }
 }
