@@ -715,8 +715,7 @@ namespace TelroRex
                         // data must be an object containing succ; its token text is returned
                         // whatever its JSON type, so a number 2 becomes "2".
                         JObject dataObj = JObject.Parse(obj["data"].ToString());
-                        string message = dataObj["succ"].ToString();
-                        return message;
+                        return dataObj["succ"].ToString();
                     }
                     else if (obj["code"].ToString().Equals("40001"))
                     {
@@ -840,7 +839,7 @@ namespace TelroRex
                     // A missing code field throws into the catch and ends in the "" return.
                     if (obj["code"].ToString() == "1")
                     {
-                        return obj["msg"].ToString(); ;
+                        return obj["msg"].ToString();
                     }else if (obj["code"].ToString().Equals("40001"))
                     {
                         statu = 401;
