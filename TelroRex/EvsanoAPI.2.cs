@@ -43,11 +43,11 @@ namespace TelroRex
         /// </summary>
         private string grantEncryptData(string data)
         {
-            string aESKey = AESData.GetRandomAESKey();
-            string content = AESData.AesEncrypt(data, aESKey);
-            string rSAEncrypt_JavaKey = RSAData.RSAEncrypt_JavaKey(DllInvoke.getRasKey(), aESKey);
+            string randomKey = AESData.GetRandomAESKey();
+            string content = AESData.AesEncrypt(data, randomKey);
+            string authCode = RSAData.RSAEncrypt_JavaKey(DllInvoke.getRasKey(), randomKey);
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            dictionary.Add("auth_code", rSAEncrypt_JavaKey);
+            dictionary.Add("auth_code", authCode);
             dictionary.Add("param", content);
             return JsonConvert.SerializeObject(dictionary);
         }
@@ -61,7 +61,7 @@ namespace TelroRex
             };
             try
             {
-                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, "/rest/bot/client/login");
+                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, evsanoLoginAPI);
                 Dictionary<string, string> pdata = new Dictionary<string, string>
                 {
                     { "username", username },
@@ -103,7 +103,7 @@ namespace TelroRex
         {
             try
             {
-                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, "/rest/bot/client/send_code");
+                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, torvazaSendSMSAPI);
                 Dictionary<string, string> pdata = new Dictionary<string, string>
                 {
                     { "username", username },
@@ -144,7 +144,7 @@ namespace TelroRex
             };
             try
             {
-                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, "/rest/bot/client/phone_login");
+                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, evsanoPhoneLoginAPI);
                 // Object values so that "code" serializes as a JSON number, not a string.
                 Dictionary<string, object> pdata = new Dictionary<string, object>
                 {
@@ -187,7 +187,7 @@ namespace TelroRex
             {
                 // Needs EvsanoSession.steamId and token set beforehand; both are read here, not
                 // passed in.
-                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, "/rest/bot/client/check_user");
+                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, evsanoCheckUserAPI);
                 Dictionary<string, object> pdata = new Dictionary<string, object>
                 {
                     { "username", username },
@@ -224,8 +224,8 @@ namespace TelroRex
             {
                 res = ex.Message;
             }
-            string str = string.Format("{0}检查账号是否可用失败:{1}", username, res);
-            FileOperator.writeRunLog(str);
+            string error = string.Format("{0}检查账号是否可用失败:{1}", username, res);
+            FileOperator.writeRunLog(error);
             return 1;
         }
 
@@ -236,7 +236,7 @@ namespace TelroRex
             bool flag = true;
             try
             {
-                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, "/rest/bot/client/check_bind");
+                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, checkBindingAPI);
                 Dictionary<string, string> pdata = new Dictionary<string, string>
                 {
                     { "account", account },
@@ -290,7 +290,7 @@ namespace TelroRex
             bool flag = false;
             try
             {
-                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, "/rest/bot/client/bot_bind");
+                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, uploadAPI);
                 string data = JsonConvert.SerializeObject(bindingInfo);
                 string key = AESData.GetRandomAESKey();
                 string nResult = AESData.AesEncrypt(data, key);
@@ -341,7 +341,7 @@ namespace TelroRex
             bool flag = false;
             try
             {
-                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, "/rest/bot/client/query_bind");
+                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, searchBindingInfoAPI);
                 // Null steamId or status is sent as a JSON null rather than being left out.
                 Dictionary<string, string> pdata = new Dictionary<string, string>
                 {
@@ -369,11 +369,10 @@ namespace TelroRex
                     {
                         // Drops JSON nulls when filling EvsanoUserSteamBindingData, so missing
                         // fields keep their defaults.
-                        JsonSerializerSettings jsonSerializerSettings = new JsonSerializerSettings
+                        JsonSerializerSettings jsonSerialSetting = new JsonSerializerSettings
                         {
                             NullValueHandling = NullValueHandling.Ignore
                         };
-                        JsonSerializerSettings jsonSerialSetting = jsonSerializerSettings;
                         // Key rule: drop the first 3 and last 3 characters of masterSteamId,
                         // append "#" and the user name, take the lowercase MD5 hex and keep its
                         // first 16 characters as the AES key. Example: "ABCDEFGHIJ" (length 10)
@@ -727,8 +726,7 @@ namespace TelroRex
                     {
                         // Only the "data" object is mapped to UpgradeInfo; the rest of the reply
                         // is ignored.
-                        UpgradeInfo upgrade = json["data"].ToObject<UpgradeInfo>();
-                        return upgrade;
+                        return json["data"].ToObject<UpgradeInfo>();
                     }
                 }
                 else if (result.content.IndexOf("siteDisabled") > 0)
@@ -799,7 +797,7 @@ namespace TelroRex
             string res = "";
             try
             {
-                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, "/rest/bot/client/check_trade_link");
+                string url = string.Format("{0}{1}", Global.evsanoAPIDomain, torvazaCheckTradeLinkAPI);
                 Dictionary<string, string> data = new Dictionary<string, string>
                 {
                     { "steam_uid", evsanoSteamId },
